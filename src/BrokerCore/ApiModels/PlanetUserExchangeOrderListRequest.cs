@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using BrokerCore;
+using ExchangeOrder = BrokerCore.DbEntity.SapphireExchangeOrder;
 using Swashbuckle.AspNetCore.Annotations;
 
 namespace BrokerCore.ApiModels;

@@ -1,7 +1,5 @@
 using System.Linq.Expressions;
-using BrokerCore.Auth.Oauth;
 using BrokerCore.BrokerBusinessLog;
-using BrokerCore.Code;
 using ServerCommon;
 using ServerCore;
 

@@ -1,9 +1,7 @@
 using System.Collections;
 using BrokerCore.DbEntity;
 using BrokerCore.Repository.Context;
-using BrokerCore.Service;
 using Microsoft.EntityFrameworkCore;
-using Protocol;
 using ServerCommon;
 using ServerCore;
 

@@ -11,7 +11,6 @@ using ServerCommon.EchoSystem.Models;
 using ServerCore;
 using BrokerCore.DbEntity;
 
-using Database = ServerCommon.Database;
 
 using ECommerceOrderStatus   = BrokerCore.DbEntity.ExchangeOrderStatus;
 using CaliumEventType = ServerCommon.EchoSystem.Models.CaliumEventType;
@@ -145,7 +144,7 @@ namespace BrokerCore.Services
                     getUserAccountId(),
                     getUserNickname(),
                     getUserGuid(),
-                    eventAmount: sapphireDelta,
+                    sapphireDelta: sapphireDelta,
                     planetServerType,
                     CaliumEventType.SEND_SAPPHIRE_TO_ME.ToString(),
                     "BrokerApiServer"

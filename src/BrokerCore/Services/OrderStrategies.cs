@@ -13,7 +13,7 @@ public interface IOrderCreationStrategy
     /// Returns a Result alongside the order so callers can check failure without catching
     /// exceptions.
     /// </summary>
-    Task<(Result, PlanetItemExchangeOrder)> createOrder(
+    Task<(Result result, PlanetItemExchangeOrder order)> createOrder(
         PlanetItemExchangeOrder order,
         string planetServerType,
         PlanetItemExchangePolicyMetaData exchangePolicy,

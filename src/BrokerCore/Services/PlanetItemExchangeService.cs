@@ -8,7 +8,6 @@ using Microsoft.EntityFrameworkCore.Storage;
 using MetaAssets;
 using ServerCommon;
 using ServerCommon.EchoSystem.Models;
-using Database = ServerCommon.Database;
 using ServerCore;
 using ECommerceOrderStatus = BrokerCore.DbEntity.ExchangeOrderStatus;
 

@@ -4,7 +4,6 @@ using BrokerCore.Repository;
 using BrokerCore.Repository.Context;
 using MetaAssets;
 
-using Database = ServerCommon.Database;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Storage;
 

@@ -1,7 +1,6 @@
 using BrokerCore.Common;
 using BrokerCore.Entity;
 using BrokerCore.Entity.Actions;
-using BrokerCore.Model.EntityExtension;
 using BrokerCore.Repository;
 using BrokerCore.Repository.Context;
 using MetaAssets;

@@ -1,0 +1,9 @@
+namespace ServerCore
+{
+    /// <summary>
+    /// The broker uses no Redis; the type exists only because IServerLogic implementations name it.
+    /// </summary>
+    public class RedisConnector
+    {
+    }
+}
