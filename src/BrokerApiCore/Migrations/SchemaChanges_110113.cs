@@ -13,7 +13,7 @@ namespace BrokerApiCore.Migrations
         /// <inheritdoc />
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            // planet_id and season_id are longtext with no index, unlike the varchar(50) columns
+            // PlanetId and SeasonId are longtext with no index, unlike the varchar(50) columns
             // in the order tables. Filtering these tables by planet or season therefore scans
             // rows.
             migrationBuilder.CreateTable(
@@ -23,13 +23,13 @@ namespace BrokerApiCore.Migrations
                     exchange_meta_id = table.Column<string>(type: "varchar(50)", maxLength: 50, nullable: false, comment: "교환 메타 아이디")
                         .Annotation("MySql:CharSet", "utf8mb4"),
                     exchange_date = table.Column<DateOnly>(type: "date", nullable: false, comment: "교환 일자"),
-                    planet_id = table.Column<string>(type: "longtext", nullable: false)
+                    PlanetId = table.Column<string>(type: "longtext", nullable: false)
                         .Annotation("MySql:CharSet", "utf8mb4"),
-                    season_id = table.Column<string>(type: "longtext", nullable: false)
+                    SeasonId = table.Column<string>(type: "longtext", nullable: false)
                         .Annotation("MySql:CharSet", "utf8mb4"),
                     daily_amount = table.Column<int>(type: "INT", nullable: false, comment: "일일 교환 메타 수량 합계"),
-                    created_at = table.Column<DateTime>(type: "datetime(6)", nullable: false),
-                    updated_at = table.Column<DateTime>(type: "datetime(6)", nullable: false)
+                    CreatedAt = table.Column<DateTime>(type: "datetime(6)", nullable: false),
+                    UpdatedAt = table.Column<DateTime>(type: "datetime(6)", nullable: false)
                 },
                 constraints: table =>
                 {
@@ -49,13 +49,13 @@ namespace BrokerApiCore.Migrations
                     exchange_date = table.Column<DateOnly>(type: "date", nullable: false, comment: "교환 일자"),
                     user_guid = table.Column<string>(type: "varchar(50)", maxLength: 50, nullable: false, comment: "유저 아이디 (GUID)")
                         .Annotation("MySql:CharSet", "utf8mb4"),
-                    planet_id = table.Column<string>(type: "longtext", nullable: false)
+                    PlanetId = table.Column<string>(type: "longtext", nullable: false)
                         .Annotation("MySql:CharSet", "utf8mb4"),
-                    season_id = table.Column<string>(type: "longtext", nullable: false)
+                    SeasonId = table.Column<string>(type: "longtext", nullable: false)
                         .Annotation("MySql:CharSet", "utf8mb4"),
                     daily_amount = table.Column<int>(type: "INT", nullable: false, comment: "사용자별 일일 교환 메타 수량"),
-                    created_at = table.Column<DateTime>(type: "datetime(6)", nullable: false),
-                    updated_at = table.Column<DateTime>(type: "datetime(6)", nullable: false)
+                    CreatedAt = table.Column<DateTime>(type: "datetime(6)", nullable: false),
+                    UpdatedAt = table.Column<DateTime>(type: "datetime(6)", nullable: false)
                 },
                 constraints: table =>
                 {

@@ -1,0 +1,40 @@
+#!/usr/bin/env node
+// Stand-in for the sign-in (SSO / web portal) service's token issuer: mints the web-portal JWT
+// that UserAuthService.authByWebPortalToken verifies (HS256, claims id, accountType and
+// accessToken, expiring an hour from now) and prints it.
+// Usage: node stubs/sso-token.js <accountId> [accessToken] [secret]
+// Without a secret it reads ServerConfigMetaverseBroker.SsoAccountAuthJwtSecretKey from
+// src/appsettings.json. ACCOUNT_TYPE (default Unknown) sets the accountType claim.
+const crypto = require('crypto');
+const fs = require('fs');
+const path = require('path');
+
+const [accountId, accessTokenArg = '1', secretArg] = process.argv.slice(2);
+if (!accountId || !/^\d+$/.test(accessTokenArg)) {
+    console.error('usage: node stubs/sso-token.js <accountId> [accessToken] [secret]');
+    process.exit(2);
+}
+
+function readSecret() {
+    const settingsPath = path.join(__dirname, '..', 'src', 'appsettings.json');
+    const settings = JSON.parse(fs.readFileSync(settingsPath, 'utf8'));
+    const secret = settings?.ServerConfigMetaverseBroker?.SsoAccountAuthJwtSecretKey;
+    if (!secret) throw new Error(`no ServerConfigMetaverseBroker.SsoAccountAuthJwtSecretKey in ${settingsPath}`);
+    return secret;
+}
+
+const base64url = (value) => Buffer.from(value).toString('base64url');
+const secret = secretArg || readSecret();
+const now = Math.floor(Date.now() / 1000);
+const header = { alg: 'HS256', typ: 'JWT' };
+const claims = {
+    id: accountId,
+    accountType: process.env.ACCOUNT_TYPE || 'Unknown',
+    accessToken: Number(accessTokenArg),
+    iat: now,
+    nbf: now,
+    exp: now + 3600,
+};
+const signingInput = `${base64url(JSON.stringify(header))}.${base64url(JSON.stringify(claims))}`;
+const signature = crypto.createHmac('sha256', Buffer.from(secret, 'utf8')).update(signingInput).digest('base64url');
+console.log(`${signingInput}.${signature}`);
