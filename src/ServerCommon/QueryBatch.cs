@@ -29,7 +29,8 @@ namespace ServerCommon
     }
 
     /// <summary>
-    /// Runs the batch's document writes as one transaction.
+    /// Runs the batch's document writes as one BatchWriteItem request (dynalite, the DynamoDB
+    /// server here, has no TransactWriteItems).
     /// </summary>
     public class QueryRunnerWithDocument
     {
@@ -38,12 +39,12 @@ namespace ServerCommon
             var result = new Result();
             try
             {
-                var transact_write = dynamoDbClient.getTable().CreateTransactWrite();
+                var batch_write = dynamoDbClient.getTable().CreateBatchWrite();
                 foreach (var doc in docs)
                 {
-                    transact_write.AddDocumentToPut(doc.toDocument());
+                    batch_write.AddDocumentToPut(doc.toDocument());
                 }
-                await transact_write.ExecuteAsync();
+                await batch_write.ExecuteAsync();
             }
             catch (Exception e)
             {

@@ -56,7 +56,6 @@ namespace BrokerCore.Services
                     Guard.Against.isNull(user_limit, ServerErrorCode.FailedGetPlanetItemExchangeOrder, "PlanetItemExchangeOrderAmountUserLimit not found");
 
 
-                    await m_planet_item_exchange_repo.add(order, cancellationToken);
                     // The counters grow by the exchange meta amount, in the same way as in the
                     // currency strategy.
                     await m_planet_item_exchange_order_amount_total_limit.increaseDailyAmount(total_limit, order.ExchangeMetaAmount, cancellationToken);
