@@ -4,14 +4,10 @@ using ServerCore;
 
 namespace ServerCommon
 {
-    public abstract class QueryBase
-    {
-    }
-
     /// <summary>
     /// Writes one document as part of the batch.
     /// </summary>
-    public class DBQEntityWrite : QueryBase
+    public class DBQEntityWrite
     {
         public DynamoDbDocBase Doc { get; }
 
@@ -24,7 +20,7 @@ namespace ServerCommon
     /// <summary>
     /// The step after the writes: its callbacks see whether the writes succeeded.
     /// </summary>
-    public class QueryFinal : QueryBase
+    public class QueryFinal
     {
     }
 
