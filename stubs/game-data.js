@@ -4,18 +4,18 @@
 // MoneyDoc into dynalite, in the item layout the broker's doc classes read, so a run has a user
 // to find. The user is logged in (login now, logout an hour before).
 // Usage: node stubs/game-data.js <accountId> <userGuid> <nickname> [sapphireAmount]
-// Env: DYNAMODB_URL (default http://127.0.0.1:8000), DYNAMODB_TABLE (default broker-api).
-// The table (string keys PK hash, SK range) is created when absent. dynalite checks that an
-// Authorization header in AWS4 form is there but not its signature, so a fixed one is sent.
+// It writes to the table of src/appsettings.json, which the service's start makes, so start the
+// service first. dynalite checks that an Authorization header in AWS4 form is there but not its
+// signature, so a fixed one is sent.
 const http = require('http');
 
 const [accountId, userGuid, nickname, sapphireArg = '0'] = process.argv.slice(2);
-if (!accountId || !userGuid || !nickname || !/^-?\d+(\.\d+)?$/.test(sapphireArg)) {
+if (!accountId || !userGuid || !nickname) {
     console.error('usage: node stubs/game-data.js <accountId> <userGuid> <nickname> [sapphireAmount]');
     process.exit(2);
 }
-const endpoint = new URL(process.env.DYNAMODB_URL || 'http://127.0.0.1:8000');
-const tableName = process.env.DYNAMODB_TABLE || 'broker-api';
+const endpoint = new URL('http://127.0.0.1:8000');
+const tableName = 'broker-api';
 
 function call(operation, body) {
     const amzDate = new Date().toISOString().replace(/[-:]|\.\d{3}/g, '');
@@ -39,34 +39,13 @@ function call(operation, body) {
             res.on('data', (c) => chunks.push(c));
             res.on('end', () => {
                 const text = Buffer.concat(chunks).toString('utf8');
-                const json = text ? JSON.parse(text) : {};
-                if (res.statusCode === 200) resolve(json);
-                else reject(Object.assign(new Error(`${operation}: ${res.statusCode} ${text}`), { type: json.__type || '' }));
+                if (res.statusCode === 200) resolve(text ? JSON.parse(text) : {});
+                else reject(new Error(`${operation}: ${res.statusCode} ${text}`));
             });
         });
         req.on('error', reject);
         req.end(payload);
     });
-}
-
-async function ensureTable() {
-    try {
-        await call('DescribeTable', { TableName: tableName });
-    } catch (e) {
-        if (!e.type.endsWith('ResourceNotFoundException')) throw e;
-        await call('CreateTable', {
-            TableName: tableName,
-            AttributeDefinitions: [{ AttributeName: 'PK', AttributeType: 'S' }, { AttributeName: 'SK', AttributeType: 'S' }],
-            KeySchema: [{ AttributeName: 'PK', KeyType: 'HASH' }, { AttributeName: 'SK', KeyType: 'RANGE' }],
-            BillingMode: 'PAY_PER_REQUEST',
-        });
-    }
-    for (let i = 0; i < 50; i++) {
-        const { Table } = await call('DescribeTable', { TableName: tableName });
-        if (Table.TableStatus === 'ACTIVE') return;
-        await new Promise((r) => setTimeout(r, 200));
-    }
-    throw new Error(`table ${tableName} did not become ACTIVE`);
 }
 
 const isoUtc = (date) => date.toISOString().replace(/\.\d{3}Z$/, 'Z');
@@ -79,7 +58,6 @@ const doc = (prefix, key, docType, attribName, fields) => ({
 });
 
 async function main() {
-    await ensureTable();
     const now = new Date();
     const items = [
         doc('account_base', accountId, 'AccountBaseDoc', 'AccountBaseAttrib', {

@@ -1,17 +1,17 @@
 #!/usr/bin/env node
 // Stand-in for the sign-in (SSO / web portal) service's token issuer: mints the web-portal JWT
 // that UserAuthService.authByWebPortalToken verifies (HS256, claims id, accountType and
-// accessToken, expiring an hour from now) and prints it.
-// Usage: node stubs/sso-token.js <accountId> [accessToken] [secret]
-// Without a secret it reads ServerConfigMetaverseBroker.SsoAccountAuthJwtSecretKey from
-// src/appsettings.json. ACCOUNT_TYPE (default Unknown) sets the accountType claim.
+// accessToken, expiring an hour from now) and prints it. The token has accessToken 1 and
+// accountType Unknown; the secret is ServerConfigMetaverseBroker.SsoAccountAuthJwtSecretKey of
+// src/appsettings.json.
+// Usage: node stubs/sso-token.js <accountId>
 const crypto = require('crypto');
 const fs = require('fs');
 const path = require('path');
 
-const [accountId, accessTokenArg = '1', secretArg] = process.argv.slice(2);
-if (!accountId || !/^\d+$/.test(accessTokenArg)) {
-    console.error('usage: node stubs/sso-token.js <accountId> [accessToken] [secret]');
+const [accountId] = process.argv.slice(2);
+if (!accountId) {
+    console.error('usage: node stubs/sso-token.js <accountId>');
     process.exit(2);
 }
 
@@ -24,13 +24,13 @@ function readSecret() {
 }
 
 const base64url = (value) => Buffer.from(value).toString('base64url');
-const secret = secretArg || readSecret();
+const secret = readSecret();
 const now = Math.floor(Date.now() / 1000);
 const header = { alg: 'HS256', typ: 'JWT' };
 const claims = {
     id: accountId,
-    accountType: process.env.ACCOUNT_TYPE || 'Unknown',
-    accessToken: Number(accessTokenArg),
+    accountType: 'Unknown',
+    accessToken: 1,
     iat: now,
     nbf: now,
     exp: now + 3600,

@@ -3,8 +3,8 @@ using Newtonsoft.Json;
 namespace MetaAssets
 {
     /// <summary>
-    /// Meta data read from a folder holding one JSON file per table. A missing or malformed file,
-    /// an unknown field or a duplicate key throws, and the tables stay as they were.
+    /// Meta data read from a folder holding one JSON file per table. A missing or malformed file
+    /// or a duplicate key throws, and the tables stay as they were.
     /// </summary>
     public class MetaTable
     {
@@ -12,11 +12,6 @@ namespace MetaAssets
         public const string ProductFileName = "Product.json";
         public const string SystemMailFileName = "SystemMail.json";
         public const string GameConfigFileName = "GameConfig.json";
-
-        private static readonly JsonSerializerSettings s_json_settings = new()
-        {
-            MissingMemberHandling = MissingMemberHandling.Error,
-        };
 
         public ProductMetaTable ProductMetaTable { get; private set; } = new();
         public PlanetItemExchangePolicyMetaTable PlanetItemExchangePolicyMetaTable { get; private set; } = new();
@@ -50,11 +45,9 @@ namespace MetaAssets
 
         private static T readJson<T>(string path, string fileName) where T : class
         {
-            var file_path = Path.Combine(path, fileName);
-            var text = File.ReadAllText(file_path);
+            var text = File.ReadAllText(Path.Combine(path, fileName));
 
-            return JsonConvert.DeserializeObject<T>(text, s_json_settings)
-                   ?? throw new InvalidDataException($"Meta file is empty: {file_path}");
+            return JsonConvert.DeserializeObject<T>(text)!;
         }
     }
 }

@@ -128,21 +128,15 @@ namespace ServerCommon
         public void write(string text) => Log.getLogger(LoggerName).Info(text);
     }
 
-    /// <summary>
-    /// Until setup runs, records go out through a default NLogAppender and JsonText, so callers
-    /// need not depend on server init having happened. Output type None writes nothing.
-    /// </summary>
     public static class BusinessLogger
     {
-        private static NLogAppender m_appender = new();
-        private static JsonText m_formatter = new();
-        private static LogTransToOutputType m_output_type = LogTransToOutputType.OWN_APPENDERS;
+        private static NLogAppender m_appender = null!;
+        private static JsonText m_formatter = null!;
 
         public static void setup(NLogAppender appender, JsonText formatter, LogTransToOutputType outputType)
         {
             m_appender = appender;
             m_formatter = formatter;
-            m_output_type = outputType;
         }
 
         /// <summary>
@@ -150,11 +144,6 @@ namespace ServerCommon
         /// </summary>
         public static void collectLogs(LogAction logAction, IWithLogActor withLogActor, List<ILogInvoker> invokers)
         {
-            if (m_output_type == LogTransToOutputType.None)
-            {
-                return;
-            }
-
             var log_actor = withLogActor.toLogActor();
             var log_time = DateTime.UtcNow;
             foreach (var invoker in invokers)

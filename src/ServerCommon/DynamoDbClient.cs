@@ -18,8 +18,6 @@ namespace ServerCommon
 
         public AmazonDynamoDBClient getClient() => m_client!;
 
-        public string getTableName() => m_table_name;
-
         /// <summary>
         /// Built on first use, after createDBIfNotExists, so the table description can be read.
         /// </summary>
@@ -102,12 +100,10 @@ namespace ServerCommon
     public class PrimaryKey
     {
         public string PK { get; }
-        public string SK { get; }
 
-        public PrimaryKey(string pk, string sk)
+        public PrimaryKey(string pk)
         {
             PK = pk;
-            SK = sk;
         }
     }
 
@@ -139,7 +135,7 @@ namespace ServerCommon
                 result.setFail(ServerErrorCode.InvalidParameter, $"empty key of {typeof(TDoc).Name} - pk:{pk}, sk:{sk}");
                 return Task.FromResult<(Result, PrimaryKey?)>((result, null));
             }
-            var primary_key = new PrimaryKey(new TDoc().makePK(pk), sk);
+            var primary_key = new PrimaryKey(new TDoc().makePK(pk));
             return Task.FromResult<(Result, PrimaryKey?)>((result, primary_key));
         }
 

@@ -82,7 +82,6 @@ namespace ServerCommon
 
     public enum LogTransToOutputType
     {
-        None = 0,
         OWN_APPENDERS,
     }
 

@@ -7,7 +7,7 @@ namespace ServerCommon
         /// </summary>
         public static TEnum convertEnumTypeAndValueStringToEnum<TEnum>(string enumValueString, TEnum defaultValue) where TEnum : struct, Enum
         {
-            return Enum.TryParse(enumValueString, true, out TEnum value) && Enum.IsDefined(value) ? value : defaultValue;
+            return Enum.TryParse(enumValueString, true, out TEnum value) ? value : defaultValue;
         }
     }
 

@@ -21,13 +21,7 @@ namespace ServerCore
             m_default_logger_name = serverName;
             LogManager.ConfigurationChanged += handler;
 
-            var config_path = Path.Combine(AppContext.BaseDirectory, m_config_file_name);
-            if (File.Exists(config_path) == false)
-            {
-                return;
-            }
-
-            var config = new XmlLoggingConfiguration(config_path);
+            var config = new XmlLoggingConfiguration(Path.Combine(AppContext.BaseDirectory, m_config_file_name));
             config.Variables["serverName"] = serverName;
             config.Variables["env"] = env;
             LogManager.Configuration = config;

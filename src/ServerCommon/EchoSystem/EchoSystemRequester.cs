@@ -8,7 +8,7 @@ namespace ServerCommon.EchoSystem
     /// </summary>
     public class EchoSystemRequester
     {
-        private static readonly HttpClient m_http_client = new() { Timeout = TimeSpan.FromSeconds(10) };
+        private static readonly HttpClient m_http_client = new();
         private readonly string m_base_address;
 
         public EchoSystemRequester(string baseAddress)
