@@ -57,14 +57,17 @@ namespace ServerCommon
             MovedToNextTransaction,
             Complete,
         }
+    }
 
+    public class QueryBatch<TRunner> : QueryBatchBase where TRunner : QueryRunnerWithDocument, new()
+    {
         private readonly IWithLogActor m_log_actor;
         private readonly LogActionType m_log_action_type;
         private readonly DynamoDbClient m_dynamo_db_client;
         private readonly List<DynamoDbDocBase> m_write_docs = new();
         private readonly List<(QueryFinal query, Func<QueryFinal, Task<QueryResultType>> onOk, Func<QueryFinal, Result, Task<QueryResultType>> onFail)> m_finals = new();
 
-        protected QueryBatchBase(IWithLogActor logActor, LogActionType logActionType, DynamoDbClient dynamoDbClient)
+        public QueryBatch(IWithLogActor logActor, LogActionType logActionType, DynamoDbClient dynamoDbClient)
         {
             m_log_actor = logActor;
             m_log_action_type = logActionType;
@@ -81,8 +84,6 @@ namespace ServerCommon
             m_finals.Add((query, onOk, onFail));
         }
 
-        protected abstract Task<Result> writeDocuments(DynamoDbClient dynamoDbClient, List<DynamoDbDocBase> docs);
-
         /// <summary>
         /// Writes every document, then runs the final steps in order: their success callbacks
         /// after a good write, until one answers Complete, or their failure callbacks after a
@@ -91,7 +92,7 @@ namespace ServerCommon
         public async Task<Result> doQueryWithStopwatch()
         {
             var stopwatch = Stopwatch.StartNew();
-            var result = await writeDocuments(m_dynamo_db_client, m_write_docs);
+            var result = await new TRunner().writeDocuments(m_dynamo_db_client, m_write_docs);
             foreach (var (query, on_ok, on_fail) in m_finals)
             {
                 var result_type = result.isSuccess() ? await on_ok(query) : await on_fail(query, result);
@@ -103,19 +104,6 @@ namespace ServerCommon
             stopwatch.Stop();
             Log.getLogger().info($"QueryBatch {m_log_action_type} : {stopwatch.ElapsedMilliseconds}ms, docs:{m_write_docs.Count}, {result.toBasicString()} - {m_log_actor.GetType().Name}");
             return result;
-        }
-    }
-
-    public class QueryBatch<TRunner> : QueryBatchBase where TRunner : QueryRunnerWithDocument, new()
-    {
-        public QueryBatch(IWithLogActor logActor, LogActionType logActionType, DynamoDbClient dynamoDbClient)
-            : base(logActor, logActionType, dynamoDbClient)
-        {
-        }
-
-        protected override Task<Result> writeDocuments(DynamoDbClient dynamoDbClient, List<DynamoDbDocBase> docs)
-        {
-            return new TRunner().writeDocuments(dynamoDbClient, docs);
         }
     }
 }
