@@ -164,7 +164,7 @@ public class BrokerApiMetaLoader : IDisposable
             case PlanetItemType.Product:
                 break;
             default:
-                logError(nameof(data.PlanetItemId), $"Planet 화폐 타입이 잘못되었습니다 => PlanetItemId:{data.PlanetItemId}", ref b);
+                logError(nameof(data.PlanetItemType), $"Planet 아이템 타입이 잘못되었습니다 => PlanetItemType:{data.PlanetItemType}", ref b);
                 break;
         }
     }
@@ -196,8 +196,7 @@ public class BrokerApiMetaLoader : IDisposable
                 if (b.metaTable.ProductMetaTable.ProductMetaDataListbyId.ContainsKey(productId) == false)
                     logError(nameof(data.BribevikItemId), $"BribevikItemId이 존재하지 않습니다 => BribevikItemId: {data.BribevikItemId}", ref b);
                 
-                // Zero passes this check; only negative amounts are reported.
-                if (data.BribevikItemAmount < 0)
+                if (data.BribevikItemAmount <= 0)
                     logError(nameof(data.BribevikItemAmount), $"Product 수량은 0보다 커야합니다 => BribevikItemAmount:{data.BribevikItemAmount}", ref b);
                 
                 break;

@@ -38,7 +38,7 @@ public class LogAndMailTests
     }
 
     [Fact]
-    public async Task expiredMailIsDroppedAndDeleted()
+    public async Task expiredMailIsDroppedAndDeletedAndDeleteMailRemovesOne()
     {
         var planet = await m_fixture.addPlanet();
         var (_, user_guid) = await m_fixture.addGameUser();
@@ -62,6 +62,10 @@ public class LogAndMailTests
         var query = DynamoDbClientHelper.makeQueryConfigForReadByPKOnly(dynamoDbClient, new ReceivedMailDoc(user_guid).getPK());
         var (_, stored) = await DynamoDBDocBaseHelper.simpleQueryDocTypesWithQueryOperationConfig<ReceivedMailDoc>(dynamoDbClient, query);
         Assert.Equal("live", Assert.Single(stored!).getSK());
+
+        Assert.True((await broker_mail.getEntityActionNotNull<BrokerMailRecvAction>().deleteMail(user_guid, "live")).isSuccess());
+        (_, stored) = await DynamoDBDocBaseHelper.simpleQueryDocTypesWithQueryOperationConfig<ReceivedMailDoc>(dynamoDbClient, query);
+        Assert.Empty(stored!);
     }
 
     [Fact]

@@ -3,6 +3,7 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using BrokerCore.Common;
 using BrokerCore.DbEntity;
+using BrokerCore.Repository;
 using BrokerCore.Repository.Context;
 using BrokerCore.Services;
 using Microsoft.EntityFrameworkCore;
@@ -91,7 +92,7 @@ public class SapphireExchangeTests
     }
 
     [Fact]
-    public async Task completingTwiceFails()
+    public async Task completingTwiceOrAnUnknownOrderFails()
     {
         var planet = await m_fixture.addPlanet();
         var (_, user_guid) = await m_fixture.addGameUser();
@@ -102,6 +103,11 @@ public class SapphireExchangeTests
         Assert.NotNull(completed.CompletedAt);
         var error = await Assert.ThrowsAsync<ResultFailException>(() => completeOrder(planet.PlanetId, user_guid, order.OrderId));
         Assert.Equal(ServerErrorCode.JsonKeyNotFound, error.Result.ErrorCode);
+
+        using var scope = m_fixture.AppServices.CreateScope();
+        var (result, unknown) = await scope.ServiceProvider.GetRequiredService<SapphireExchangeOrderRepo>().findAndComplete("unknown-order");
+        Assert.True(result.isFail());
+        Assert.Null(unknown);
     }
 
     [Fact]

@@ -119,7 +119,7 @@ public class PlanetItemExchangeOrderAmountTotalLimitRepo
                     DailyAmount = 0
                 };
 
-                await add(limit, cancellationToken);
+                result = await add(limit, cancellationToken);
             }
             return (result, limit);
         }

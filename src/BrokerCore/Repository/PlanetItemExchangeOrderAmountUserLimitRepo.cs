@@ -100,7 +100,7 @@ public class PlanetItemExchangeOrderAmountUserLimitRepo
     /// Adds to the counter in memory with no range check, then saves through update. For example,
     /// 10 raised by 2 is written as 12.
     /// </summary>
-    public async Task increaseDailyAmount(PlanetItemExchangeOrderAmountUserLimit userLimit, int increaseAmount, CancellationToken cancellationToken)
+    public async Task<Result> increaseDailyAmount(PlanetItemExchangeOrderAmountUserLimit userLimit, int increaseAmount, CancellationToken cancellationToken)
     {
         userLimit.DailyAmount += increaseAmount;
 
@@ -109,7 +109,7 @@ public class PlanetItemExchangeOrderAmountUserLimitRepo
         var entry = m_db_context.Entry(userLimit);
         entry.Property(x => x.DailyAmount).IsModified = true;
 
-        await update(userLimit, cancellationToken);
+        return await update(userLimit, cancellationToken);
     }
 
     /// <summary>
@@ -136,7 +136,7 @@ public class PlanetItemExchangeOrderAmountUserLimitRepo
                     DailyAmount = 0
                 };
 
-                await add(limit, cancellationToken);
+                result = await add(limit, cancellationToken);
             }
             return (result, limit);
         }

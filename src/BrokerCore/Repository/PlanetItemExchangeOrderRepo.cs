@@ -111,8 +111,7 @@ public class PlanetItemExchangeOrderRepo
 		}
 		catch (Exception e)
 		{
-			// A failure here carries the exception message but sets no error code.
-			return (new Result {ResultString = e.Message}, null);
+			return (new Result {ErrorCode = ServerErrorCode.DBSaveError, ResultString = e.Message}, null);
 		}
 	}
 

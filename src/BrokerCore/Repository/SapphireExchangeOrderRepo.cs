@@ -109,8 +109,8 @@ public class SapphireExchangeOrderRepo
          catch (Exception e)
          {
              // Any exception, including the guard on an unknown orderId, ends here. The caller
-             // gets a null order and a Result with only ResultString set, with no error code.
-             return (new Result { ResultString = e.Message }, null);
+             // gets a null order and a failed Result with the exception message.
+             return (new Result { ErrorCode = ServerErrorCode.SapphireExchangeOrderFail, ResultString = e.Message }, null);
          }
     }
 

@@ -66,6 +66,7 @@ namespace BrokerCore.Services
             var execute_result = await strategy.ExecuteAsync(async () =>
             {
                 Result transaction_result = new();
+                var currency_updated = false;
                 await using IDbContextTransaction transaction = await m_broker_db_context.Database.BeginTransactionAsync(cancellationToken);
                 try
                 {
@@ -73,20 +74,21 @@ namespace BrokerCore.Services
                     // Any guard below that throws lands in the catch block, which rolls back the
                     // SQL work done so far, including the added order.
                     var (result, total_limit, user_limit)  = await daily_limit_checker.dailyLimitCheck(order, exchangePolicy, cancellationToken);
-                    await m_planet_item_exchange_repo.add(order, cancellationToken);
+                    Guard.Against.resultFail(await m_planet_item_exchange_repo.add(order, cancellationToken));
 
                     Guard.Against.resultFail(result);
                     Guard.Against.isNull(total_limit, ServerErrorCode.FailedGetPlanetItemExchangeOrder, "PlanetItemExchangeOrderAmountTotalLimit not found");
                     Guard.Against.isNull(user_limit, ServerErrorCode.FailedGetPlanetItemExchangeOrder, "PlanetItemExchangeOrderAmountUserLimit not found");
 
                     // The spend goes to DynamoDB through CurrencyControlHelper and is not covered
-                    // by the SQL transaction rollback.
+                    // by the SQL transaction rollback, so the catch block gives it back.
                     var (currency_result, current_currency_amount) = await updateCurrency(exchange_amount, exchangePolicy);
                     Guard.Against.resultFail(currency_result);
+                    currency_updated = true;
 
                     // The counters grow by the exchange meta amount, not by the currency delta.
-                    await m_planet_item_exchange_order_amount_total_limit.increaseDailyAmount(total_limit, exchange_amount, cancellationToken);
-                    await m_planet_item_exchange_order_amount_user_limit.increaseDailyAmount(user_limit, exchange_amount, cancellationToken);
+                    Guard.Against.resultFail(await m_planet_item_exchange_order_amount_total_limit.increaseDailyAmount(total_limit, exchange_amount, cancellationToken));
+                    Guard.Against.resultFail(await m_planet_item_exchange_order_amount_user_limit.increaseDailyAmount(user_limit, exchange_amount, cancellationToken));
 
                     // Committing first means the event notice only follows a persisted exchange.
                     await transaction.CommitAsync(cancellationToken);
@@ -104,6 +106,10 @@ namespace BrokerCore.Services
                 {
                     // Rollback is attempted only while the connection still exists. The exception
                     // is rethrown so the execution strategy and the caller see it.
+                    if (currency_updated)
+                    {
+                        await updateCurrency(-exchange_amount, exchangePolicy);
+                    }
                     if (transaction.GetDbTransaction().Connection != null)
                     {
                         await transaction.RollbackAsync(cancellationToken);

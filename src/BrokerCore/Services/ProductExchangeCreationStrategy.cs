@@ -49,7 +49,7 @@ namespace BrokerCore.Services
                     var daily_limit_checker = new DailyAmountLimitChecker(m_planet_item_exchange_order_amount_total_limit, m_planet_item_exchange_order_amount_user_limit);
                     var (dailyLimitCheckResult, total_limit, user_limit)  = await daily_limit_checker.dailyLimitCheck(order, exchangePolicy, cancellationToken);
                     result = dailyLimitCheckResult;
-                    await m_planet_item_exchange_repo.add(order, cancellationToken);
+                    Guard.Against.resultFail(await m_planet_item_exchange_repo.add(order, cancellationToken));
 
                     Guard.Against.resultFail(result);
                     Guard.Against.isNull(total_limit, ServerErrorCode.FailedGetPlanetItemExchangeOrder, "PlanetItemExchangeOrderAmountTotalLimit not found");
@@ -58,8 +58,8 @@ namespace BrokerCore.Services
 
                     // The counters grow by the exchange meta amount, in the same way as in the
                     // currency strategy.
-                    await m_planet_item_exchange_order_amount_total_limit.increaseDailyAmount(total_limit, order.ExchangeMetaAmount, cancellationToken);
-                    await m_planet_item_exchange_order_amount_user_limit.increaseDailyAmount(user_limit, order.ExchangeMetaAmount, cancellationToken);
+                    Guard.Against.resultFail(await m_planet_item_exchange_order_amount_total_limit.increaseDailyAmount(total_limit, order.ExchangeMetaAmount, cancellationToken));
+                    Guard.Against.resultFail(await m_planet_item_exchange_order_amount_user_limit.increaseDailyAmount(user_limit, order.ExchangeMetaAmount, cancellationToken));
 
                     await transaction.CommitAsync(cancellationToken);
                 }

@@ -73,13 +73,13 @@ public class BrokerMailRecvAction : EntityActionBase
     }
 
     /// <summary>
-    /// The key doc is built from the mail guid through the same constructor used for user guids.
+    /// The key doc is built from the receiver's user guid and the mail guid.
     /// </summary>
-    public async Task<Result> deleteMail(string mailGuid)
+    public async Task<Result> deleteMail(string userGuid, string mailGuid)
     {
         var result = new Result();
         string err_msg = string.Empty;
-        var mail_doc = new ReceivedMailDoc(mailGuid);
+        var mail_doc = new ReceivedMailDoc(userGuid, mailGuid);
         string event_tid = Guid.NewGuid().ToString("N");
         result = await DynamoDBDocBaseHelper.simpleDeleteDocumentWithDocType<ReceivedMailDoc>(m_dynamo_db_client, mail_doc, event_tid);
         if (result.isFail())
