@@ -11,10 +11,6 @@ using ServerCommon.EchoSystem.Models;
 using ServerCore;
 using BrokerCore.DbEntity;
 
-
-using ECommerceOrderStatus   = BrokerCore.DbEntity.ExchangeOrderStatus;
-using CaliumEventType = ServerCommon.EchoSystem.Models.CaliumEventType;
-
 namespace BrokerCore.Services
 {
     /// <summary>

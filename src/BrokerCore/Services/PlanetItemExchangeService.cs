@@ -9,7 +9,6 @@ using MetaAssets;
 using ServerCommon;
 using ServerCommon.EchoSystem.Models;
 using ServerCore;
-using ECommerceOrderStatus = BrokerCore.DbEntity.ExchangeOrderStatus;
 
 namespace BrokerCore.Services
 {
@@ -187,7 +186,7 @@ namespace BrokerCore.Services
             return new PlanetItemExchangeOrder
             {
                 OrderId                = orderId,
-                OrderStatus            = ECommerceOrderStatus.Pending,
+                OrderStatus            = ExchangeOrderStatus.Pending,
                 SeasonId               = seasonId,
                 PlanetId               = planetId,
                 AccountId              = m_planet_user.AccountId,
