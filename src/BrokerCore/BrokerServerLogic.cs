@@ -42,8 +42,7 @@ namespace BrokerCore
             onInitBusinessLog();
             // The returned Result is the database outcome only; logging setup reports no failure
             // here.
-            Result result = await onInitDynamoDb();
-            return result;
+            return await onInitDynamoDb();
         }
 
         /// <summary>
@@ -91,9 +90,7 @@ namespace BrokerCore
             var result = new Result();
 
             string err_msg;
-            // The cast assumes getServerConfig() yields a ServerConfig, which holds because
-            // m_server_config is a ServerConfigMetaverseBroker returned as ServerConfig.
-            var serverConfig = (ServerConfig)getServerConfig();
+            var serverConfig = getServerConfig();
             if (serverConfig.AWS.CloudWatchLog.Enable == true)
             {
                 result = setupCloudwatchLog_(serverConfig);

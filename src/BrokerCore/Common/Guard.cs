@@ -80,8 +80,7 @@ public static class Guard
             ServerErrorCode code,
             string message)
         {
-            // Passes the code as an int, unlike the other guards that pass the enum.
-            throw new ApiException((int)code, message);
+            throw new ApiException(code, message);
         }
     }
 }

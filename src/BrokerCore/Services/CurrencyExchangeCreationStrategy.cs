@@ -52,7 +52,6 @@ namespace BrokerCore.Services
         public async Task<(Result result, PlanetItemExchangeOrder order)>
         createOrder(PlanetItemExchangeOrder order, string planetServerType, PlanetItemExchangePolicyMetaData exchangePolicy, CancellationToken cancellationToken = default)
         {
-            var exchange_date     = DateOnly.FromDateTime(order.CreatedAt.ToUniversalTime());
             var exchange_amount   = order.ExchangeMetaAmount;
 
 

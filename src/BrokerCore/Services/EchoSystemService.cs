@@ -35,7 +35,7 @@ namespace BrokerCore.Services
             CaliumStorageAttrib? calium_storage_attrib = await findCaliumStorage();
             // The calium delta is always 0 here; when no storage document is found, epoch and
             // inflation rate fall back to 0.
-            CaliumEventRequest calium_event_payload = new CaliumEventRequest()
+            m_calium_event_payload = new CaliumEventRequest()
             {
                 m_event_id = System.Guid.NewGuid().ToString("N"),
                 m_server_type = serverType,
@@ -44,11 +44,10 @@ namespace BrokerCore.Services
                 m_div_type = nickname,
                 m_div_id = accountId,
                 m_calium_delta = 0,
-                m_sapphire_delta = Convert.ToDouble(sapphireDelta),
+                m_sapphire_delta = sapphireDelta,
                 m_current_epoch = calium_storage_attrib?.DailyEpoch ?? 0,
-                m_current_inflation_rate = calium_storage_attrib?.ExchangerStorage.DailyInflationRate ?? Convert.ToDouble(0)
+                m_current_inflation_rate = calium_storage_attrib?.ExchangerStorage.DailyInflationRate ?? 0
             };
-            m_calium_event_payload = calium_event_payload;
         }
 
         /// <summary>

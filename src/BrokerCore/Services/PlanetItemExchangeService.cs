@@ -50,8 +50,7 @@ namespace BrokerCore.Services
 
             // Counts as logged in only when the last login is strictly later than the last logout.
             // Equal timestamps count as logged out.
-            bool is_user_logged_in = user_attribute.GameLoginDateTime > user_attribute.GameLogoutDateTime;
-            return is_user_logged_in;
+            return user_attribute.GameLoginDateTime > user_attribute.GameLogoutDateTime;
         }
 
         public async Task validateAndGetUser(string accountId, string userGuid, string planetId)
@@ -155,10 +154,9 @@ namespace BrokerCore.Services
         {
             // Only pending orders are looked up. An unknown id or an order that is no longer
             // pending throws NotFoundOrderId.
-            var (result, order_created_nullable) = await m_planet_item_exchange_repo.findOne(orderId, ExchangeOrderStatus.Pending, cancellationToken);
+            var (result, order_created) = await m_planet_item_exchange_repo.findOne(orderId, ExchangeOrderStatus.Pending, cancellationToken);
             Guard.Against.resultFail(result);
 
-            var order_created = order_created_nullable!;
             Guard.Against.isNull(order_created, ServerErrorCode.NotFoundOrderId, "Invalid Order Id");
 
             var strategy = m_strategies.getCompletionStrategy(order_created.BribevikItemType);

@@ -35,8 +35,6 @@ namespace BrokerCore.Services
         public async Task<(Result result, PlanetItemExchangeOrder order)>
         createOrder(PlanetItemExchangeOrder order, string planetServerType, PlanetItemExchangePolicyMetaData exchangePolicy, CancellationToken cancellationToken = default)
         {
-            var exchange_date     = DateOnly.FromDateTime(order.CreatedAt.ToUniversalTime());
-
             // The transaction is opened inside the delegate so that any retry reruns the whole
             // unit from the start.
             var strategy = m_broker_db_context.Database.CreateExecutionStrategy();

@@ -112,7 +112,7 @@ namespace BrokerCore.Services
             (result, double current_sapphire_amount_double) = await CurrencyControlHelper.spendMoneyByUserGuid(UserGuid, CurrencyType.Sapphire, sapphire_delta);
             if (ResultHelper.isFail(result))
             {
-                Result delete_result = await m_sapphire_exchange_repo.delete(order);
+                await m_sapphire_exchange_repo.delete(order);
 
                 Guard.Against.resultFail(result);
             }

@@ -33,14 +33,13 @@ public class BrokerMailRecvAction : EntityActionBase
     {
         var err_msg = string.Empty;
         
-        DynamoDbClient dynamo_db_client = m_dynamo_db_client;
         var received_mail_docs = new List<ReceivedMailDoc>();
         var doc = new ReceivedMailDoc(userGuid);
         // One transaction id is shared by every delete in this call so they can be traced
         // together.
         string event_tid = Guid.NewGuid().ToString("N");
-        QueryOperationConfig query_config = DynamoDbClientHelper.makeQueryConfigForReadByPKOnly(dynamo_db_client, doc.getPK());
-        (Result result, List<ReceivedMailDoc>? read_docs) = await DynamoDBDocBaseHelper.simpleQueryDocTypesWithQueryOperationConfig<ReceivedMailDoc>(dynamo_db_client, query_config);
+        QueryOperationConfig query_config = DynamoDbClientHelper.makeQueryConfigForReadByPKOnly(m_dynamo_db_client, doc.getPK());
+        (Result result, List<ReceivedMailDoc>? read_docs) = await DynamoDBDocBaseHelper.simpleQueryDocTypesWithQueryOperationConfig<ReceivedMailDoc>(m_dynamo_db_client, query_config);
         if (result.isSuccess())
         {
             foreach (var recv_mail_doc in read_docs)
@@ -51,7 +50,7 @@ public class BrokerMailRecvAction : EntityActionBase
                 // list the moment it expires.
                 if (DateTimeHelper.Current > mail_attrib.ExpireTime)
                 {
-                    Result to_delete_result = await DynamoDBDocBaseHelper.simpleDeleteDocumentWithDocType<ReceivedMailDoc>(dynamo_db_client, recv_mail_doc, event_tid);
+                    Result to_delete_result = await DynamoDBDocBaseHelper.simpleDeleteDocumentWithDocType<ReceivedMailDoc>(m_dynamo_db_client, recv_mail_doc, event_tid);
                     if (to_delete_result.isFail())
                     {
                         err_msg = "Failed to simpleDeleteDocumentWithDocType() !!!, can't received mail : Mail:" + mail_attrib.toBasicString() + " - userGuid:" + userGuid;
