@@ -87,13 +87,13 @@ public class BrokerApiMetaLoader : IDisposable
                 planetItemExchangeErrorCollection.log();
             }
             
-            var m = new BrokerMetaTable(metaTable, versionName);
+            var broker_meta_table = new BrokerMetaTable(metaTable, versionName);
             
-            return (ret, m);
+            return (ret, broker_meta_table);
         }
-        catch (Exception E)
+        catch (Exception e)
         {
-            ResultHelper.setFail(ret, ServerErrorCode.MetaFileReadException, $"Meta data load failed => {E.Message}");
+            ResultHelper.setFail(ret, ServerErrorCode.MetaFileReadException, $"Meta data load failed => {e.Message}");
         }
         
         return (ret, null);
@@ -134,23 +134,23 @@ public class BrokerApiMetaLoader : IDisposable
     private ValidatorErrorCollection validate(PlanetItemExchangePolicyMetaData planetItemExchange, MetaTable metaTable,
         ValidatorErrorCollection errors)
     {
-        var b = new PolicyTableMetaErrorCheck
+        var check = new PolicyTableMetaErrorCheck
         {
             metaTable = metaTable,
             errors = errors
         };
         
-        checkBribevikItemSwap(planetItemExchange, ref b);
-        checkPlanetItemSwap(planetItemExchange, ref b);
+        checkBribevikItemSwap(planetItemExchange, ref check);
+        checkPlanetItemSwap(planetItemExchange, ref check);
        
-        return b.errors;
+        return check.errors;
     }
     
     /// <summary>
     /// Only Currency and Product planet types pass; Product needs no further check here, and any
     /// other type, including None from an unparsable string, is an error.
     /// </summary>
-    private static void checkPlanetItemSwap(PlanetItemExchangePolicyMetaData data, ref PolicyTableMetaErrorCheck b)
+    private static void checkPlanetItemSwap(PlanetItemExchangePolicyMetaData data, ref PolicyTableMetaErrorCheck check)
     {
         var planetItemType = convertToEnum(data.PlanetItemType, PlanetItemType.None);
 
@@ -159,12 +159,12 @@ public class BrokerApiMetaLoader : IDisposable
             case PlanetItemType.Currency:
                 var currencyType = convertToEnum(data.PlanetItemId, PlanetCurrencyType.None);
                 if (currencyType == PlanetCurrencyType.None)
-                    logError(nameof(data.PlanetItemId), $"Planet 화폐 타입이 잘못되었습니다 => PlanetItemId:{data.PlanetItemId}", ref b);
+                    logError(nameof(data.PlanetItemId), $"Planet 화폐 타입이 잘못되었습니다 => PlanetItemId:{data.PlanetItemId}", ref check);
                 break;
             case PlanetItemType.Product:
                 break;
             default:
-                logError(nameof(data.PlanetItemType), $"Planet 아이템 타입이 잘못되었습니다 => PlanetItemType:{data.PlanetItemType}", ref b);
+                logError(nameof(data.PlanetItemType), $"Planet 아이템 타입이 잘못되었습니다 => PlanetItemType:{data.PlanetItemType}", ref check);
                 break;
         }
     }
@@ -173,7 +173,7 @@ public class BrokerApiMetaLoader : IDisposable
     /// A Product id must exist in the product table loaded in the same pass, not in any earlier
     /// version.
     /// </summary>
-    private static void checkBribevikItemSwap(PlanetItemExchangePolicyMetaData data, ref PolicyTableMetaErrorCheck b)
+    private static void checkBribevikItemSwap(PlanetItemExchangePolicyMetaData data, ref PolicyTableMetaErrorCheck check)
     {
         var bribevikItemType = convertToEnum(data.BribevikItemType, BribevikItemType.None);
         
@@ -183,7 +183,7 @@ public class BrokerApiMetaLoader : IDisposable
 
                 var currencyType = convertToEnum(data.BribevikItemId, CurrencyType.None);
                 if (currencyType == CurrencyType.None)
-                    logError(nameof(data.BribevikItemId), $"Bribevik 화폐 타입이 잘못되었습니다 => BribevikItemId:{data.BribevikItemId}", ref b);
+                    logError(nameof(data.BribevikItemId), $"Bribevik 화폐 타입이 잘못되었습니다 => BribevikItemId:{data.BribevikItemId}", ref check);
  
                 break;
             
@@ -193,23 +193,23 @@ public class BrokerApiMetaLoader : IDisposable
                 // into a failed load rather than a logged error.
                 var productId = Convert.ToInt32(data.BribevikItemId);
                 // product 검증
-                if (b.metaTable.ProductMetaTable.ProductMetaDataListbyId.ContainsKey(productId) == false)
-                    logError(nameof(data.BribevikItemId), $"BribevikItemId이 존재하지 않습니다 => BribevikItemId: {data.BribevikItemId}", ref b);
+                if (check.metaTable.ProductMetaTable.ProductMetaDataListbyId.ContainsKey(productId) == false)
+                    logError(nameof(data.BribevikItemId), $"BribevikItemId이 존재하지 않습니다 => BribevikItemId: {data.BribevikItemId}", ref check);
                 
                 if (data.BribevikItemAmount <= 0)
-                    logError(nameof(data.BribevikItemAmount), $"Product 수량은 0보다 커야합니다 => BribevikItemAmount:{data.BribevikItemAmount}", ref b);
+                    logError(nameof(data.BribevikItemAmount), $"Product 수량은 0보다 커야합니다 => BribevikItemAmount:{data.BribevikItemAmount}", ref check);
                 
                 break;
             
             default:
-                logError(nameof(data.BribevikItemType), $"Bribevik 아이템 타입이 잘못되었습니다 => BribevikItemType:{data.BribevikItemType}", ref b);
+                logError(nameof(data.BribevikItemType), $"Bribevik 아이템 타입이 잘못되었습니다 => BribevikItemType:{data.BribevikItemType}", ref check);
                 break;
         }
     }
     
-    private static void logError(string variableName, string msg, ref PolicyTableMetaErrorCheck b)
+    private static void logError(string variableName, string msg, ref PolicyTableMetaErrorCheck check)
     {
-        b.errors.add($"Invalid PlanetItemExchangePolicyMetaData Value: {variableName} - {msg}");
+        check.errors.add($"Invalid PlanetItemExchangePolicyMetaData Value: {variableName} - {msg}");
     }
         
     /// <summary>

@@ -93,7 +93,7 @@ namespace BrokerCore
             var serverConfig = getServerConfig();
             if (serverConfig.AWS.CloudWatchLog.Enable == true)
             {
-                result = setupCloudwatchLog_(serverConfig);
+                result = setupCloudwatchLog(serverConfig);
                 if (ResultHelper.isFail(result) == true)
                 {
                     err_msg = $"Failed to setupCloudwatchLog() !!! in onNLogConfigurationChanged() : {ResultHelper.toBasicString(result)} - {toBasicString()}";
@@ -139,7 +139,7 @@ namespace BrokerCore
         /// Returns success without configuring anything when CloudWatchLog is not opened, so a
         /// disabled sink never counts as a failure.
         /// </summary>
-        private Result setupCloudwatchLog_(ServerConfig serverConfig)
+        private Result setupCloudwatchLog(ServerConfig serverConfig)
         {
             var result = new Result();
 

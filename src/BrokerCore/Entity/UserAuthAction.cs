@@ -40,9 +40,9 @@ public class UserAuthAction : EntityActionBase
         return await EntityHelper.findDocByPk<UserBaseDoc>(userGuid, getOwner(), m_dynamo_db_client);
     }
 
-    public async Task<(Result, NicknameDoc?)> findNicknameDoc(string nickname)
+    public async Task<(Result, NicknameDoc?)> findNicknameDoc(string userGuid)
     {
-        return await EntityHelper.findDocByPk<NicknameDoc>(nickname, getOwner(), m_dynamo_db_client);
+        return await EntityHelper.findDocByPk<NicknameDoc>(userGuid, getOwner(), m_dynamo_db_client);
     }
 
     //Account ID State Check -> Mapping User & Nickname

@@ -23,7 +23,7 @@ public class PlanetInfoRepo
         var result = new Result();
         try
         {
-            // FirstAsync throws when no world has this id, so a missing world is reported as
+            // FirstAsync throws when no planet has this id, so a missing planet is reported as
             // DbFindFail with a null item rather than as success.
             var item = await m_db.PlanetInfos.FirstAsync(x => x.PlanetId == id);
 
