@@ -138,9 +138,8 @@ public class SapphireExchangeOrderRepo
 
             if (orderStatus.HasValue)
             {
-                // Both sides are cast to int? so the enum comparison translates to SQL. The filter
-                // is applied only when a status is given.
-                query = query.Where(x => (int?)x.OrderStatus == (int?)orderStatus);
+                // The filter is applied only when a status is given.
+                query = query.Where(x => x.OrderStatus == orderStatus);
             }
             
 
